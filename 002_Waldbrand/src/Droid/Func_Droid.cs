@@ -24,6 +24,8 @@ using System.Text;
 
 using static Waldbrand.Func;
 
+[assembly: Dependency(typeof(Waldbrand.Droid.Func_Droid))]
+
 namespace Waldbrand.Droid
 {
     /// <summary>

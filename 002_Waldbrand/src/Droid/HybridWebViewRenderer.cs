@@ -7,6 +7,8 @@ using Xamarin.Forms;
 
 using static Waldbrand.Func;
 
+[assembly: ExportRenderer(typeof(Waldbrand.HybridWebView), typeof(Waldbrand.Droid.HybridWebViewRenderer))]
+
 namespace Waldbrand.Droid
 {
     /// <summary>

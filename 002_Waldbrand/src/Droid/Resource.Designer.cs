@@ -3,6 +3,15 @@
 namespace Waldbrand.Droid {
 	public partial class Resource {
 
+		public partial class Drawable {
+
+			// aapt:resource id 0x7f020000
+			public const int bell = 2130837504;
+
+			private Drawable() {
+			}
+		}
+
 		public partial class Style {
 			
 			static Style() {
