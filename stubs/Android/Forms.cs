@@ -145,6 +145,7 @@ namespace Xamarin.Forms.Platform.Android
             if (app.MainPage is NavigationPage navigation)
             {
                 navigation.Pushed += (s, e) => Show(e.Page);
+                navigation.Popped += (s, e) => Console.WriteLine("[phone] back on " + CurrentPage?.GetType().Name);
             }
             Show(CurrentPage);
         }
