@@ -49,8 +49,11 @@ namespace Waldbrand.Tests
             {
                 AlertDialog.Tap("OK");
             }
-            WaitFor(() => Scripts().Contains("centerRegion();"));
+            WaitFor(MainPageShown);
         }
+
+        /// <summary>The main page reported "complete" and got its first scripts.</summary>
+        protected bool MainPageShown() => Scripts().Contains("centerRegion();") && Scripts().Any(s => s.StartsWith("do_fancy(true"));
 
         protected void Start()
         {
@@ -88,8 +91,13 @@ namespace Waldbrand.Tests
             }
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
+            if (Xamarin.Forms.Forms.IsInitialized && Xamarin.Forms.DependencyService.Get<I_func>() is Func_Droid func)
+            {
+                func.geoTimer?.Dispose();
+                func.levelTimer?.Dispose();
+            }
             Application.OnTerminate();
         }
     }

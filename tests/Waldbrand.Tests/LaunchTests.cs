@@ -15,10 +15,9 @@ namespace Waldbrand.Tests
             Assert.Equal("Waldbrandgefahr Sachsen Datenschutz Standort", AlertDialog.Current.Title);
             Assert.Null(Phone.CurrentWebView);
 
-            Do("button OK", () => Scripts().Contains("centerRegion();"));
+            Do("button OK", MainPageShown);
             Assert.Equal("file:///android_asset/Content/Waldbrand/main.htm", Phone.CurrentWebView.Url);
             Assert.Equal("ActivityMain", PageName);
-            Assert.Contains(Scripts(), s => s.StartsWith("do_fancy("));
             Assert.Contains("WB_SN", FirebaseMessaging.Instance.Topics);
             Assert.DoesNotContain("WB_SN_Test", FirebaseMessaging.Instance.Topics);
         }

@@ -201,6 +201,7 @@ namespace Waldbrand.Droid
                 // Redraws only if the main page is the one shown.
                 if (Func.getCurrentPageName().Equals("ActivityMain"))
                 {
+                    Vars.gLevelString = Func.createLevelString(Func.getDBLevels(Vars.gDB));
                     Func.fillMainDetail(dt2);
                 }
             }
