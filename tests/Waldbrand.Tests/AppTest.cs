@@ -37,6 +37,7 @@ namespace Waldbrand.Tests
             Vars.gLocLong = Vars.gLocLat = "";
             Vars.gPOI = "";
             Android.Net.ConnectivityManager.Online = true;
+            ((Plugin.Geolocator.GeolocatorImplementation)Plugin.Geolocator.CrossGeolocator.Current).LastPosition = null;
             Application = new MainApplication(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
             Application.OnCreate();
         }
