@@ -60,7 +60,7 @@ namespace Firebase.Messaging
             {
                 if (!topics.Contains(topic)) return false;
             }
-            Service<FirebaseMessagingService>("com.google.firebase.MESSAGING_EVENT")?.OnMessageReceived(new RemoteMessage(data));
+            Service("com.google.firebase.MESSAGING_EVENT")?.OnMessageReceived(new RemoteMessage(data));
             return true;
         }
 
@@ -71,17 +71,26 @@ namespace Firebase.Messaging
                 if (token != null) return;
                 token = Guid.NewGuid().ToString("N");
             }
-            Service<FirebaseMessagingService>("com.google.firebase.INSTANCE_ID_EVENT")?.OnNewToken(token);
+            Service("com.google.firebase.INSTANCE_ID_EVENT")?.OnNewToken(token);
         }
 
-        /// <summary>Makes the app's service whose intent filter names the action.</summary>
-        static T Service<T>(string action) where T : class
+        readonly Dictionary<string, FirebaseMessagingService> services = new Dictionary<string, FirebaseMessagingService>();
+
+        /// <summary>The app's service whose intent filter names the action, made once.</summary>
+        FirebaseMessagingService Service(string action)
         {
-            Type type = AppDomain.CurrentDomain.GetAssemblies()
-                .SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException) { return new Type[0]; } })
-                .FirstOrDefault(t => typeof(T).IsAssignableFrom(t) && t.GetCustomAttributes(typeof(IntentFilterAttribute), false)
-                    .Cast<IntentFilterAttribute>().Any(f => f.Actions.Contains(action)));
-            return type == null ? null : (T)Activator.CreateInstance(type);
+            lock (services)
+            {
+                if (!services.TryGetValue(action, out FirebaseMessagingService service))
+                {
+                    Type type = AppDomain.CurrentDomain.GetAssemblies()
+                        .SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException) { return new Type[0]; } })
+                        .FirstOrDefault(t => typeof(FirebaseMessagingService).IsAssignableFrom(t) && t.GetCustomAttributes(typeof(IntentFilterAttribute), false)
+                            .Cast<IntentFilterAttribute>().Any(f => f.Actions.Contains(action)));
+                    services[action] = service = type == null ? null : (FirebaseMessagingService)Activator.CreateInstance(type);
+                }
+                return service;
+            }
         }
     }
 }
