@@ -30,7 +30,7 @@ namespace Android
             activity.PerformResume();
         }
 
-        /// <summary>Plays one action; false for "quit".</summary>
+        /// <summary>Plays one action; false for "quit" and once the activity has ended.</summary>
         public static bool Do(string line)
         {
             line = line.Trim();
@@ -97,7 +97,7 @@ namespace Android
             {
                 Console.WriteLine("[phone] " + line + ": " + (e.InnerException ?? e).Message);
             }
-            return true;
+            return !Activity.IsDestroyed;
         }
     }
 }

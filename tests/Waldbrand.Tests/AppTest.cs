@@ -94,6 +94,10 @@ namespace Waldbrand.Tests
 
         public virtual void Dispose()
         {
+            // The app's async handlers may still be running: let them end before the next test's app starts.
+            var watch = Stopwatch.StartNew();
+            do Thread.Sleep(150);
+            while ((ThreadPool.PendingWorkItemCount > 0 || Vars.gIsBusyLoadLevels != 0) && watch.ElapsedMilliseconds < 5000);
             if (Xamarin.Forms.Forms.IsInitialized && Xamarin.Forms.DependencyService.Get<I_func>() is Func_Droid func)
             {
                 func.geoTimer?.Dispose();
