@@ -98,19 +98,14 @@ namespace Waldbrand.Tests
         }
 
         [Fact]
-        public void RescuePointInfoShowsItsNineValues()
+        public void RescuePointInfoShowsItsNineValuesAndRejoinsAFirstValueWithUnderscore()
         {
             Launch();
             Do("nav_worstcase");
             Do("navi_info_1_P1_13.75_51.05_K_G_L_Z_H", () => Scripts("ActivityRpInfo").Any(s => s.StartsWith("setRpInfo(")));
             Assert.Contains("setRpInfo('1','P1','13.75','51.05','K','G','L','Z', 'H');", Scripts("ActivityRpInfo"));
-        }
+            Do("nav_return");
 
-        [Fact]
-        public void RescuePointInfoWithTwelvePartsRejoinsTheFirstValue()
-        {
-            Launch();
-            Do("nav_worstcase");
             Do("navi_info_1_A_P1_13.75_51.05_K_G_L_Z_H", () => Scripts("ActivityRpInfo").Any(s => s.StartsWith("setRpInfo(")));
             Assert.Contains("setRpInfo('1_A','P1','13.75','51.05','K','G','L','Z', 'H');", Scripts("ActivityRpInfo"));
         }
