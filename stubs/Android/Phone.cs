@@ -30,6 +30,14 @@ namespace Android
             activity.PerformResume();
         }
 
+        /// <summary>Gives the app's async handlers a moment to end, as a user's next tap would.</summary>
+        static void Settle()
+        {
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            do Thread.Sleep(50);
+            while (ThreadPool.PendingWorkItemCount > 0 && watch.ElapsedMilliseconds < 2000);
+        }
+
         /// <summary>Plays one action; false for "quit" and once the activity has ended.</summary>
         public static bool Do(string line)
         {
@@ -97,6 +105,7 @@ namespace Android
             {
                 Console.WriteLine("[phone] " + line + ": " + (e.InnerException ?? e).Message);
             }
+            Settle();
             return !Activity.IsDestroyed;
         }
     }
