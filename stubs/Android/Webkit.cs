@@ -63,8 +63,6 @@ namespace Android.Webkit
             Show(url);
         }
 
-        public bool CanGoBack() { lock (history) return history.Count > 1; }
-
         public void GoBack()
         {
             string url;
