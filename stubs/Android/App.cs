@@ -189,14 +189,11 @@ namespace Android.App
 
         /// <summary>What the phone showed, for the host and the tests.</summary>
         public static readonly List<Notification> Posted = new List<Notification>();
-        public static readonly List<NotificationChannel> Channels = new List<NotificationChannel>();
 
         public static NotificationManager FromContext(Context context) => Instance;
 
-        public void CreateNotificationChannel(NotificationChannel channel)
-        {
-            lock (Channels) { Channels.RemoveAll(c => c.Id == channel.Id); Channels.Add(channel); }
-        }
+        /// <summary>The stand-in shows every notification, whatever its channel.</summary>
+        public void CreateNotificationChannel(NotificationChannel channel) { }
 
         public void Notify(int id, Notification notification)
         {
