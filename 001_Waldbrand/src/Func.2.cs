@@ -61,6 +61,10 @@ namespace Waldbrand
         /// The {0}, {1} and {2} placeholders are meant for string.Format.
         /// </summary>
         public static string gUrlLevel = "https://www.level-service.example/scripts/WBAPP.EXE?WBLEV?V={0}?R={1}?D={2}";
+        /// <summary>
+        /// The second server that GetLevelsAsync switches gUrlLevel to after the first download.
+        /// </summary>
+        public static string gUrlLevel2 = "https://www.forecast-provider.example/scripts/WBAPP.EXE?WBLEV?V={0}?R={1}?D={2}?G=A" + gCompile;
         
         /// <summary>
         /// Captured once, when Vars is first touched, not on every read. DateTime.Now is already

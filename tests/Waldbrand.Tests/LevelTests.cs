@@ -25,11 +25,8 @@ namespace Waldbrand.Tests
             Data(2);
             server = new LevelServer.Server(port, dataFile);
             server.Start();
-            Vars.gUrlLevel = "http://127.0.0.1:" + port + "/scripts/WBAPP.EXE?WBLEV?V={0}?R={1}?D={2}";
-            url = Vars.gUrlLevel;
+            Vars.gUrlLevel = Vars.gUrlLevel2 = "http://127.0.0.1:" + port + "/scripts/WBAPP.EXE?WBLEV?V={0}?R={1}?D={2}";
         }
-
-        readonly string url;
 
         /// <summary>Level data of regions 1 to 31, today -3 to +3, all at one level, and extra lines.</summary>
         void Data(int level, params string[] extra)
@@ -42,7 +39,6 @@ namespace Waldbrand.Tests
 
         void Download()
         {
-            Vars.gUrlLevel = url;
             Do("map_actualize", () => Vars.gIsBusyLoadLevels == 0 && Stored("levelLastUpdt") != null);
         }
 
@@ -74,7 +70,6 @@ namespace Waldbrand.Tests
             Assert.All(StoredLevels(), l => Assert.Equal(2, l)); // fresh: no reload
 
             MakeStale();
-            Vars.gUrlLevel = url;
             Do("map_actualize", () => StoredLevels().All(l => l == 3));
         }
 

@@ -84,7 +84,7 @@ namespace Waldbrand.Droid
             var uri = new System.Uri(string.Format(Vars.gUrlLevel + tmp, "1.001.001", regions, date2String(0, DateTime.Now.ToLocalTime())));
             // gUrlLevel is overwritten after use, so this value only takes effect from the next
             // call on.
-            Vars.gUrlLevel = "https://www.forecast-provider.example/scripts/WBAPP.EXE?WBLEV?V={0}?R={1}?D={2}?G=A" + Vars.gCompile;
+            Vars.gUrlLevel = Vars.gUrlLevel2;
             webClient.Encoding = System.Text.Encoding.UTF8;
 
             try {
