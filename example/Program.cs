@@ -10,8 +10,8 @@ using Waldbrand.Droid;
 string home = Path.GetFullPath(args.Length > 0 ? args[0] : "phone-data");
 Directory.CreateDirectory(Path.Combine(home, "Documents"));
 Environment.SetEnvironmentVariable("HOME", home);
-Vars.gUrlLevel = Environment.GetEnvironmentVariable("WALDBRAND_LEVEL_URL") ?? Vars.gUrlLevel;
-Vars.gUrlLevel2 = Environment.GetEnvironmentVariable("WALDBRAND_LEVEL_URL") ?? Vars.gUrlLevel2;
+string levelUrl = Environment.GetEnvironmentVariable("WALDBRAND_LEVEL_URL");
+if (levelUrl != null) Vars.gUrlLevel = Vars.gUrlLevel2 = levelUrl;
 
 var application = new MainApplication(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
 application.OnCreate();
