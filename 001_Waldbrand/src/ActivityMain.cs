@@ -15,7 +15,7 @@ namespace Waldbrand
 
 		public bool firstStart = true;
 		public bool main = true;
-		public DateTime lastReturn = DateTime.Now.ToLocalTime();
+		public DateTime lastReturn = DateTime.MinValue;
 
 		public HybridWebView browser = new HybridWebView
 		{

@@ -472,7 +472,7 @@ namespace Waldbrand
                         }
                     }));
                 }
-                else
+                else if (aCol.Length >= 12)
                 {
                     //zusammengehörigkeit Textdaten mit _
                     Device.BeginInvokeOnMainThread((() =>
@@ -480,10 +480,10 @@ namespace Waldbrand
                         //Nur einmalig pro Seite im Stack
                         if (Func.isNotInNavigationStack("ActivityRpInfo"))
                         {
-                            // Any other count is taken to mean the first text value held one
+                            // Twelve or more parts are taken to mean the first text value held one
                             // underscore. Its two pieces are rejoined so the page still gets nine
                             // values. Example: 12 parts gives aCol[2]+"_"+aCol[3], then aCol[4] to
-                            // aCol[11].
+                            // aCol[11]. Fewer parts open no page.
                             Navigation.PushAsync(new ActivityRpInfo(new string[] { aCol[2]+"_"+aCol[3], aCol[4], aCol[5], aCol[6], aCol[7], aCol[8], aCol[9], aCol[10], aCol[11]}));
                         }
                     }));

@@ -192,7 +192,7 @@ namespace Waldbrand
      if(geo != null)
       {
        rp0Text = DateTime.Compare(geo.dValue, rangeGeo) > 0 ? "<span style=\"font-weight: bold; color: rgb(0,0,0);\">Sie befinden sich aktuell in der Region</span>" :
-                                                              "letzte bekannte Position in Sachsen von <span style=\"font-weight: bold; color: rgb(255,0,0);\">" + Func.getTimePassedText(rangeGeo, geo.dValue) + "</span> (" + Func.date2String(1, geo.dValue) + ")";
+                                                              "letzte bekannte Position in Sachsen von <span style=\"font-weight: bold; color: rgb(255,0,0);\">" + Func.getTimePassedText(now, geo.dValue) + "</span> (" + Func.date2String(1, geo.dValue) + ")";
        if(DateTime.Compare(geo.dValue, rangeGeo) > 0)
         {
          part2geoText0 = "";
@@ -265,7 +265,7 @@ namespace Waldbrand
      if(geo != null)
       {
        part2rp0Text = DateTime.Compare(geo.dValue, rangeGeo) > 0 ? "<span style=\"font-weight: bold; color: rgb(0,0,0);\">Mein aktueller Standort</span>" :
-                                                                   "Mein letzter bekannter Standort in Sachsen von <span style=\"font-weight: bold; color: rgb(255,0,0);\">" + Func.getTimePassedText(rangeGeo, geo.dValue) + "</span> (" + Func.date2String(1, geo.dValue) + ")";
+                                                                   "Mein letzter bekannter Standort in Sachsen von <span style=\"font-weight: bold; color: rgb(255,0,0);\">" + Func.getTimePassedText(DateTime.Now.ToLocalTime(), geo.dValue) + "</span> (" + Func.date2String(1, geo.dValue) + ")";
        String ggl0_geo = geo.sValue.Split('_')[0];
        String ggb0_geo = geo.sValue.Split('_')[1];
 
@@ -447,7 +447,7 @@ namespace Waldbrand
                                                    values[13].ToString() + "," + values[14].ToString() + "," + values[15].ToString() + "," + values[16].ToString() + "," + values[17].ToString() + "," +
                                                    values[18].ToString() + "," + values[19].ToString() + "," + values[20].ToString() + "," + values[21].ToString() + "," + values[22].ToString() + "," +
                                                    values[23].ToString() + "," + values[24].ToString() + "," + values[25].ToString() + "," + values[26].ToString() + "," + values[27].ToString() + "," +
-                                                   values[28].ToString() + "," + values[29].ToString() + "," + values[30].ToString() + "," + ");");
+                                                   values[28].ToString() + "," + values[29].ToString() + "," + values[30].ToString() + ");");
     }
    //---------------End of setNotificationConfigValues
 

@@ -65,7 +65,7 @@ namespace Waldbrand.Tests
             Do("nav_options");
             Do("nav_notconfig", () => Scripts("ActivityNotConfig").Any(s => s.StartsWith("setNotificationConfigValues(")));
             Assert.Contains("setNotificationConfigRegions();", Scripts("ActivityNotConfig"));
-            Assert.Contains("setNotificationConfigValues(" + string.Concat(Enumerable.Repeat("5,", 31)) + ");", Scripts("ActivityNotConfig"));
+            Assert.Contains("setNotificationConfigValues(" + string.Concat(Enumerable.Repeat("5,", 30)) + "5);", Scripts("ActivityNotConfig"));
 
             Do("updNotificationConfigValue_12_4", () => FirebaseMessaging.Instance.Topics.Contains("WB_SN124"));
             Assert.Equal(4, Func.getNotConfig(Vars.gDB)[11].level_notification);

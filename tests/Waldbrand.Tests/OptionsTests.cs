@@ -92,7 +92,6 @@ namespace Waldbrand.Tests
         public void BackOnTheMainPageWarnsThenEndsTheAppAndClosesTheDatabase()
         {
             Launch();
-            ((ActivityMain)Phone.CurrentPage).lastReturn = DateTime.Now.AddSeconds(-6);
             Do("back");
             Assert.Equal("Drücken Sie erneut <RETURN>, um die App zu beenden.", Toast.Shown.Last());
             Assert.False(Activity.IsFinishing);

@@ -98,7 +98,7 @@ namespace Waldbrand.Tests
         }
 
         [Fact]
-        public void RescuePointInfoShowsItsNineValuesAndRejoinsAFirstValueWithUnderscore()
+        public void RescuePointInfoShowsItsNineValuesRejoinsAFirstValueWithUnderscoreAndSkipsShortMessages()
         {
             Launch();
             Do("nav_worstcase");
@@ -108,6 +108,11 @@ namespace Waldbrand.Tests
 
             Do("navi_info_1_A_P1_13.75_51.05_K_G_L_Z_H", () => Scripts("ActivityRpInfo").Any(s => s.StartsWith("setRpInfo(")));
             Assert.Contains("setRpInfo('1_A','P1','13.75','51.05','K','G','L','Z', 'H');", Scripts("ActivityRpInfo"));
+            Do("nav_return", () => PageName == "ActivityWorstcase");
+
+            // The host would crash on a throwing handler: the bridge is called without Phone.Do's catch.
+            Phone.CurrentWebView.CallJavascriptInterface("jsBridge", "invokeAction", "navi_info_1_P1_13.75");
+            Assert.Equal("ActivityWorstcase", PageName);
         }
 
         [Fact]
