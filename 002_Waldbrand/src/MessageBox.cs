@@ -8,8 +8,8 @@ using Android.Content;
 namespace Waldbrand
 {
     /// <summary>
-    /// Modal alert whose result is kept in a static field shared by all calls. Only the positive
-    /// button is wired up, and the dialog is not cancelable.
+    /// Modal alert whose result is kept per call. The positive and the negative button are wired
+    /// up (an empty label shows no button), and the dialog is not cancelable.
     /// </summary>
     public class MessageBox
     {
@@ -21,24 +21,28 @@ namespace Waldbrand
             Cancel,
             Closed
         }
-        private static MessageBoxResult yesNoDialogResult;
-
         public static async Task<MessageBoxResult> Show(Context context, string title, string message, string positiveMessage, string negativeMessage)
         {
-            yesNoDialogResult = MessageBoxResult.Closed;
+            var yesNoDialogResult = MessageBoxResult.Closed;
             var builder = new AlertDialog.Builder(context)
                 .SetTitle(title)
                 .SetMessage(message)
                 .SetCancelable(false)
                 .SetIcon(Android.Resource.Drawable.IcDialogAlert);
 
-            // AutoReset handle released only by the positive button, so the awaiting task waits
-            // until that tap.
-            var waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
+            // AutoReset handle released only by a button, so the awaiting task waits until that
+            // tap.
+            using var waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
 
             builder.SetPositiveButton(positiveMessage, (senderAlert, args) =>
             {
                 yesNoDialogResult = MessageBoxResult.Positive;
+                waitHandle.Set();
+            });
+
+            builder.SetNegativeButton(negativeMessage, (senderAlert, args) =>
+            {
+                yesNoDialogResult = MessageBoxResult.Negative;
                 waitHandle.Set();
             });
 

@@ -9,7 +9,7 @@ namespace Waldbrand.Tests
     public class LaunchTests : AppTest
     {
         [Fact]
-        public void LaunchShowsNoticeThenMainPageAndSubscribesTopics()
+        public void LaunchShowsNoticeThenMainPageAndSubscribesTopicsAndPromptsCanBeDeclined()
         {
             Start();
             Assert.Equal("Waldbrandgefahr Sachsen Datenschutz Standort", AlertDialog.Current.Title);
@@ -20,6 +20,10 @@ namespace Waldbrand.Tests
             Assert.Equal("ActivityMain", PageName);
             Assert.Contains("WB_SN", FirebaseMessaging.Instance.Topics);
             Assert.DoesNotContain("WB_SN_Test", FirebaseMessaging.Instance.Topics);
+
+            var answer = MessageBox.Show(Activity, "Frage", "Text", "Ja", "Nein");
+            Do("button Nein", () => answer.IsCompleted);
+            Assert.Equal(MessageBox.MessageBoxResult.Negative, answer.Result);
         }
 
         [Fact]

@@ -68,7 +68,7 @@ namespace Waldbrand.Droid
         {
             // Stays null when offline or when the download fails.
             string level = null;
-            WebClient webClient = new WebClient();
+            using WebClient webClient = new WebClient();
             // Query suffix is G=A plus gCompile, then "-" plus the SDK level. For example, API 33
             // appends "-33".
             string tmp = "?G=A" + Vars.gCompile;

@@ -44,7 +44,7 @@ namespace Waldbrand.Droid
                 };
             }
 
-            if (e.NewElement == null)
+            if (e.NewElement == null && e.OldElement == null)
                 return;
 
             if (Control == null)

@@ -83,14 +83,15 @@ namespace Waldbrand.Droid
             intent.AddFlags(ActivityFlags.SingleTop);
             PendingIntent pendingIntent = null;
 
-            // Immutable is added from API 23 on. OneShot lets the PendingIntent be sent only once.
+            // Immutable is added from API 23 on. OneShot lets the PendingIntent be sent only once;
+            // a request code of its own per notification keeps one tap from using up the others.
             if ((int)Android.OS.Build.VERSION.SdkInt >= 23)
             {
-                pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot | PendingIntentFlags.Immutable);
+                pendingIntent = PendingIntent.GetActivity(this, System.Guid.NewGuid().GetHashCode(), intent, PendingIntentFlags.OneShot | PendingIntentFlags.Immutable);
             }
             else
             {
-                pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot);
+                pendingIntent = PendingIntent.GetActivity(this, System.Guid.NewGuid().GetHashCode(), intent, PendingIntentFlags.OneShot);
             }
 
             // Title and text come from the data payload, not from the notification part.
