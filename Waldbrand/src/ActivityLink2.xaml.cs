@@ -36,10 +36,9 @@ namespace Waldbrand
 
             urlInfo = Func.GetHTM(page);
 
-            string url = urlInfo.url;
             WebView browser = new WebView
             {
-                Source = new UrlWebViewSource {Url = url}, 
+                Source = new UrlWebViewSource {Url = urlInfo.url}, 
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };
@@ -50,11 +49,11 @@ namespace Waldbrand
 
 
             // The web view sits alone in a StackLayout.
-            var hi = new StackLayout();
-            hi.Children.Add(browser);
+            var layout = new StackLayout();
+            layout.Children.Add(browser);
 
 
-            Content = hi;
+            Content = layout;
         }
 
         /// <summary>

@@ -43,25 +43,25 @@ namespace Waldbrand
    //---------------Begin of getCurrentPage
    public static Page getCurrentPage()
     {
-     return((App)Xamarin.Forms.Application.Current).MainPage.Navigation.NavigationStack.Last<Page>();
+     return Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Last<Page>();
     }
    //---------------End of getCurrentPage
 
    //---------------Begin of getCurrentPageName
    public static String getCurrentPageName()
     {
-     return((App)Xamarin.Forms.Application.Current).MainPage.Navigation.NavigationStack.Last<Page>().GetType().Name;
+     return Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Last<Page>().GetType().Name;
     }
    //---------------End of getCurrentPageName
 
    //---------------Begin of isNotInNavigationStack
    public static Boolean isNotInNavigationStack(String pageName)
     {
-     if(((App)Xamarin.Forms.Application.Current).MainPage.Navigation.NavigationStack.Count > 0)
+     if(Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Count > 0)
       {
-       for(int i = 0; i < ((App)Xamarin.Forms.Application.Current).MainPage.Navigation.NavigationStack.Count; i++)
+       for(int i = 0; i < Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Count; i++)
         {
-         if(((App)Xamarin.Forms.Application.Current).MainPage.Navigation.NavigationStack[i].GetType().Name.Equals(pageName))
+         if(Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack[i].GetType().Name.Equals(pageName))
           {
            return false;
           }
@@ -739,9 +739,8 @@ namespace Waldbrand
          DependencyService.Get<I_func>().UnsubscribeAll();
         }   
       }
-     catch(Exception ex)
+     catch(Exception)
       {
-       String test = ex.Message;
       }
     }
    //---------------End of updateDB
@@ -1201,9 +1200,7 @@ namespace Waldbrand
   //---------------Begin of getNotification
   public static Notif getNotification(SQLiteConnection db, int id)
    {
-    DateTime now = DateTime.Now;
-    int year = now.Year;
-    DateTime yearMin1 = new DateTime(year - 1, 1, 1);
+    DateTime yearMin1 = new DateTime(DateTime.Now.Year - 1, 1, 1);
     List<Notif> AR;
     try
      {
@@ -1224,9 +1221,7 @@ namespace Waldbrand
   //---------------Begin of getNotificationMaxId
   public static int getNotificationMaxId(SQLiteConnection db)
    {
-    DateTime now = DateTime.Now;
-    int year = now.Year;
-    DateTime yearMin1 = new DateTime(year - 1, 1, 1);
+    DateTime yearMin1 = new DateTime(DateTime.Now.Year - 1, 1, 1);
     int AR;
     try
      {

@@ -117,7 +117,7 @@ namespace Android.OS
 {
     public class Bundle : Java.Lang.Object { }
 
-    public enum BuildVersionCodes { O = 26, Tiramisu = 33 }
+    public enum BuildVersionCodes { M = 23, O = 26, Tiramisu = 33 }
 
     public static class Build
     {

@@ -134,7 +134,7 @@ namespace Waldbrand.Droid
                 // The old bridge is removed before a new one is added, so only one "jsBridge"
                 // object exists.
                 Control.RemoveJavascriptInterface("jsBridge");
-                ((HybridWebView)e.OldElement).Cleanup();
+                e.OldElement.Cleanup();
             }
             if (e.NewElement != null)
             {
@@ -172,14 +172,13 @@ namespace Waldbrand.Droid
                     await renderer.InjectJS(renderer, HybridWebViewRenderer.JavaScriptFunction);
                 }
 
-                ((HybridWebView)renderer.Element).InvokeAction("complete");
+                renderer.Element.InvokeAction("complete");
 
                 // Cleared only after "complete" has been reported for the first load.
                 renderer.firstStart = false;
 
-                Waldbrand.App t = (Waldbrand.App) Xamarin.Forms.Application.Current;
                 // Every finished page load sets App.start to 3.
-                t.start = 3;
+                ((Waldbrand.App)Xamarin.Forms.Application.Current).start = 3;
             }
         }
     }

@@ -198,7 +198,7 @@ Die APP 'Waldbrandgefahr Sachsen' kann auch bei deaktivierter Standortermittlung
         void CreateNotificationChannel()
         {
             // Notification channels exist only from API 26 on.
-            if ((int)Android.OS.Build.VERSION.SdkInt < 26) {
+            if (Android.OS.Build.VERSION.SdkInt < BuildVersionCodes.O) {
                 return;
             }
 

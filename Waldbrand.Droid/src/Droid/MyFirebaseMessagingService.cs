@@ -85,7 +85,7 @@ namespace Waldbrand.Droid
 
             // Immutable is added from API 23 on. OneShot lets the PendingIntent be sent only once;
             // a request code of its own per notification keeps one tap from using up the others.
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 23)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.M)
             {
                 pendingIntent = PendingIntent.GetActivity(this, System.Guid.NewGuid().GetHashCode(), intent, PendingIntentFlags.OneShot | PendingIntentFlags.Immutable);
             }
