@@ -63,24 +63,24 @@ namespace Waldbrand
 				///////////////////////////////////////////////////////////////////////////
 				//Version 1.0
 				//Calendar-Days
-				Func.AppSystem tmpAppSystem0 = Func.getAppSystemValue(Vars.gDB, "calenderDays");
+				Func.AppSystem storedCalendarDays = Func.getAppSystemValue(Vars.gDB, "calenderDays");
 				// Anything stored other than "7" is shown as 4 days; a missing entry defaults to
 				// 7.
-				string calendarDay = ((tmpAppSystem0 == null) || (tmpAppSystem0.sValue.Equals("7")) ? "7" : "4");			
+				string calendarDay = ((storedCalendarDays == null) || (storedCalendarDays.sValue.Equals("7")) ? "7" : "4");			
 
 				///////////////////////////////////////////////////////////////////////////
 				//Version 1.0
 				//Scroll-Radius (Einstellung, um welchen Bereich von der Position anzustossen) für Werstfall
-				Func.AppSystem tmpAppSystem1 = Func.getAppSystemValue(Vars.gDB, "POI_radius");			
+				Func.AppSystem storedPoiRadius = Func.getAppSystemValue(Vars.gDB, "POI_radius");			
 				// poiRadius and calendarDay go into the JS call unquoted, so they must be numeric
 				// text; favText goes inside single quotes.
-				string poiRadius = ((tmpAppSystem1 == null) ? Vars.gPOIRadiusStandard : tmpAppSystem1.sValue);			            
+				string poiRadius = ((storedPoiRadius == null) ? Vars.gPOIRadiusStandard : storedPoiRadius.sValue);			            
 
 				///////////////////////////////////////////////////////////////////////////
 				//Version 1.0
 				//Favoriten
-				Func.AppSystem tmpAppSystem2 = Func.getAppSystemValue(Vars.gDB, "favorites");
-				string favText = ((tmpAppSystem2 == null) ? "" : tmpAppSystem2.sValue);
+				Func.AppSystem storedFavorites = Func.getAppSystemValue(Vars.gDB, "favorites");
+				string favText = ((storedFavorites == null) ? "" : storedFavorites.sValue);
 
 				//Call force
 				DependencyService.Get<I_func>().CallJS("setOptionDays(" + calendarDay + "); " +

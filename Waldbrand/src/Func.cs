@@ -146,9 +146,9 @@ namespace Waldbrand
    //---------------End of GetHTM
 
    //---------------Begin of getThicknessMain
-   public static Thickness getThicknessMain(Boolean doIt)
+   public static Thickness getThicknessMain(Boolean isPortrait)
     {
-     if(Device.RuntimePlatform == Device.iOS & doIt == true)
+     if(Device.RuntimePlatform == Device.iOS & isPortrait == true)
       {
        return new Thickness(0, 20, 0, 0);
       }
@@ -270,14 +270,14 @@ namespace Waldbrand
        String ggb0_geo = geo.sValue.Split('_')[1];
 
        LongLatToUtm lluTo = new LongLatToUtm();
-       Double refX, refY;
+       Double northing, easting;
        Double longInDbl = Double.Parse(ggl0_geo, CultureInfo.InvariantCulture);
        Double latInDbl = Double.Parse(ggb0_geo, CultureInfo.InvariantCulture);
        Double zone; String letter;
-       lluTo.ToUTM(longInDbl, latInDbl, out refY, out refX, out zone, out letter);
+       lluTo.ToUTM(longInDbl, latInDbl, out easting, out northing, out zone, out letter);
        part2utmsysText = "<strong>Geografische Koordinaten</strong><br>" + Math.Round(longInDbl, 6).ToString() + "&deg; / " + Math.Round(latInDbl, 6).ToString() + "&deg;" +
-                         "<br><strong>UTM-Zone 33U</strong><br>RW " + String.Format("{0:0,0}", Math.Round(refY, 0)) +
-                         " / HW " + String.Format("{0:0,0}", Math.Round(refX, 0));
+                         "<br><strong>UTM-Zone 33U</strong><br>RW " + String.Format("{0:0,0}", Math.Round(easting, 0)) +
+                         " / HW " + String.Format("{0:0,0}", Math.Round(northing, 0));
        part2posactText = "Genauigkeit " + geo.sValue.Split('_')[2] + " Meter";
       }
 
@@ -482,11 +482,11 @@ namespace Waldbrand
       }
      for(int i = max; i >= 1; i--)
       {
-       Notif notifcation = Func.getNotification(Vars.gDB, i);
-       if(notifcation != null)
+       Notif notification = Func.getNotification(Vars.gDB, i);
+       if(notification != null)
         {
-         DependencyService.Get<I_func>().CallJSRenderer("ActivityNotification", "loadNotification(" + notifcation.Id.ToString() + "," + "'" + jsString(notifcation.notification_topic) + "'" + "," + "'" + jsString(notifcation.notification_title) + "'" + "," +
-                                                        "'" + jsString(notifcation.notification_message) + "'" + "," + "'" + jsString(notifcation.notification_DT.ToString()) + "'" + "," + "'" + jsString(notifcation.notification_DT_sent) + "'" + ");");
+         DependencyService.Get<I_func>().CallJSRenderer("ActivityNotification", "loadNotification(" + notification.Id.ToString() + "," + "'" + jsString(notification.notification_topic) + "'" + "," + "'" + jsString(notification.notification_title) + "'" + "," +
+                                                        "'" + jsString(notification.notification_message) + "'" + "," + "'" + jsString(notification.notification_DT.ToString()) + "'" + "," + "'" + jsString(notification.notification_DT_sent) + "'" + ");");
         }
       }
     }
@@ -562,22 +562,22 @@ namespace Waldbrand
      Boolean result = false;
 
      DateTime now = DateTime.Now.ToLocalTime();
-     DateTime From2218 = new DateTime(now.Year, now.Month, now.Day, 5, 30, 0); //gestern 05:30 Uhr
-     From2218 = From2218.AddDays(-1);
-     DateTime From0530_2218 = new DateTime(now.Year, now.Month, now.Day, 5, 30, 0); //heute 05:30 Uhr
-     DateTime From1500 = new DateTime(now.Year, now.Month, now.Day, 13, 0, 0); //gestern 13:00 Uhr
-     From1500 = From1500.AddDays(-1);
-     DateTime From3700 = new DateTime(now.Year, now.Month, now.Day, 13, 0, 0); //heute 13:00 Uhr
+     DateTime yesterday0530 = new DateTime(now.Year, now.Month, now.Day, 5, 30, 0); //gestern 05:30 Uhr
+     yesterday0530 = yesterday0530.AddDays(-1);
+     DateTime today0530 = new DateTime(now.Year, now.Month, now.Day, 5, 30, 0); //heute 05:30 Uhr
+     DateTime yesterday1300 = new DateTime(now.Year, now.Month, now.Day, 13, 0, 0); //gestern 13:00 Uhr
+     yesterday1300 = yesterday1300.AddDays(-1);
+     DateTime today1300 = new DateTime(now.Year, now.Month, now.Day, 13, 0, 0); //heute 13:00 Uhr
 
-     if((DateTime.Compare(From2218, now) <= 0 && DateTime.Compare(From0530_2218, now) > 0 && DateTime.Compare(From2218, date) <= 0) ||
-        (DateTime.Compare(From0530_2218, now) <= 0 && DateTime.Compare(From0530_2218, date) <= 0))
+     if((DateTime.Compare(yesterday0530, now) <= 0 && DateTime.Compare(today0530, now) > 0 && DateTime.Compare(yesterday0530, date) <= 0) ||
+        (DateTime.Compare(today0530, now) <= 0 && DateTime.Compare(today0530, date) <= 0))
       {
        result = true;
       }
      if(what == 999 && result == true)
       {
-       if((DateTime.Compare(From2218, now) <= 0 && DateTime.Compare(From0530_2218, date) > 0 && DateTime.Compare(From1500, date) > 0) ||
-          (DateTime.Compare(From0530_2218, now) <= 0 && DateTime.Compare(From3700, now) <= 0 && DateTime.Compare(From3700, date) > 0))
+       if((DateTime.Compare(yesterday0530, now) <= 0 && DateTime.Compare(today0530, date) > 0 && DateTime.Compare(yesterday1300, date) > 0) ||
+          (DateTime.Compare(today0530, now) <= 0 && DateTime.Compare(today1300, now) <= 0 && DateTime.Compare(today1300, date) > 0))
         {
          result = false;
         }
@@ -585,9 +585,9 @@ namespace Waldbrand
 
      if(accountPeriod == true && result == false)
       {
-       DateTime From0530_lastPeriod = new DateTime(Vars.gLastStreamingLevelLoad.Year, Vars.gLastStreamingLevelLoad.Month, Vars.gLastStreamingLevelLoad.Day, Vars.gLastStreamingLevelLoad.Hour, Vars.gLastStreamingLevelLoad.Minute, Vars.gLastStreamingLevelLoad.Second);
-       From0530_lastPeriod = From0530_lastPeriod.AddMilliseconds(Vars.gLastStreamingLoadLevelPeriod);
-       if(DateTime.Compare(now, From0530_lastPeriod) <= 0)
+       DateTime lastLoadPeriodEnd = new DateTime(Vars.gLastStreamingLevelLoad.Year, Vars.gLastStreamingLevelLoad.Month, Vars.gLastStreamingLevelLoad.Day, Vars.gLastStreamingLevelLoad.Hour, Vars.gLastStreamingLevelLoad.Minute, Vars.gLastStreamingLevelLoad.Second);
+       lastLoadPeriodEnd = lastLoadPeriodEnd.AddMilliseconds(Vars.gLastStreamingLoadLevelPeriod);
+       if(DateTime.Compare(now, lastLoadPeriodEnd) <= 0)
         {
          result = true;
         }
@@ -608,14 +608,14 @@ namespace Waldbrand
       }
      DateTime now = DateTime.Now.ToLocalTime();
      await updtAppSystemAsync(db, 2, new AppSystem { key = "geo", sValue = lon + "_" + lat + "_" + radius + "_" + region_ID + "_" + region_name + "_" + degrees, dValue = now });
-     AppSystem doFanc = getAppSystemValue(Vars.gDB, "doFancyAgain");
+     AppSystem doFancyAgain = getAppSystemValue(Vars.gDB, "doFancyAgain");
      if(bufRegion_ID != Convert.ToInt32(region_ID))
       {
        Func.showMainFancyAsync(1);
       }
      else
       {
-       if(doFanc == null || doFanc.sValue.Equals("yes") == false)
+       if(doFancyAgain == null || doFancyAgain.sValue.Equals("yes") == false)
         {
          Func.showMainFancyAsync(0); //und das vorhandene CSS auch auffrischen
         }
@@ -1054,10 +1054,10 @@ namespace Waldbrand
         }
        else
         {
-         AppSystem as2 = getAppSystemValue(Vars.gDB, "mainDate");
-         if(as2 != null)
+         AppSystem mainDate = getAppSystemValue(Vars.gDB, "mainDate");
+         if(mainDate != null)
           {
-           Func.fillMainDetail(as2.dValue);
+           Func.fillMainDetail(mainDate.dValue);
           }
         }
       }
