@@ -67,21 +67,21 @@ namespace Waldbrand.Droid
         public async Task<string> GetLevelsAsync(string regions, DateTime date)
         {
             // Stays null when offline or when the download fails.
-            string level = null;
+            string levels = null;
             using WebClient webClient = new WebClient();
             // Query suffix is G=A plus gCompile, then "-" plus the SDK level. For example, API 33
             // appends "-33".
-            string tmp = "?G=A" + Vars.gCompile;
+            string querySuffix = "?G=A" + Vars.gCompile;
 
             try {
-                tmp = tmp + "-" + ((int)Android.OS.Build.VERSION.SdkInt).ToString();
+                querySuffix = querySuffix + "-" + ((int)Android.OS.Build.VERSION.SdkInt).ToString();
             }
             catch (Exception) {}
 
             // Placeholders {0}, {1} and {2} of gUrlLevel receive the fixed string, the region list
             // and today's local date from date2String(0, …). The uri uses gUrlLevel as it is
             // before the next line.
-            var uri = new System.Uri(string.Format(Vars.gUrlLevel + tmp, "1.001.001", regions, date2String(0, DateTime.Now.ToLocalTime())));
+            var uri = new System.Uri(string.Format(Vars.gUrlLevel + querySuffix, "1.001.001", regions, date2String(0, DateTime.Now.ToLocalTime())));
             // gUrlLevel is overwritten after use, so this value only takes effect from the next
             // call on.
             Vars.gUrlLevel = Vars.gUrlLevel2;
@@ -90,14 +90,14 @@ namespace Waldbrand.Droid
             try {
                 if (openReachability())
                 {
-                    // Downloads only with an active network. Any exception leaves level null.
-                    level = await webClient.DownloadStringTaskAsync(uri);
+                    // Downloads only with an active network. Any exception leaves levels null.
+                    levels = await webClient.DownloadStringTaskAsync(uri);
                 }
             }
             catch (Exception) {
             }
 
-            return level;
+            return levels;
         }
         //======================================================================================================================
 
@@ -188,21 +188,21 @@ namespace Waldbrand.Droid
             // Wechsel des Datum im Main auslösen
             // ===================================
 
-            DateTime dt1 = Vars.gMainDate.Date;
+            DateTime mainDay = Vars.gMainDate.Date;
             // Only the date parts are compared, so the main date rolls over once the local day
             // changes.
-            DateTime dt2 = DateTime.Now.ToLocalTime();
+            DateTime now = DateTime.Now.ToLocalTime();
 
-            if (DateTime.Compare(dt1, dt2.Date) < 0)
+            if (DateTime.Compare(mainDay, now.Date) < 0)
             {
                 // Keeps the full current time, though only its Date part is compared next time.
-                Vars.gMainDate = dt2;
+                Vars.gMainDate = now;
 
                 // Redraws only if the main page is the one shown.
                 if (Func.getCurrentPageName().Equals("ActivityMain"))
                 {
                     Vars.gLevelString = Func.createLevelString(Func.getDBLevels(Vars.gDB));
-                    Func.fillMainDetail(dt2);
+                    Func.fillMainDetail(now);
                 }
             }
 
@@ -426,11 +426,11 @@ namespace Waldbrand.Droid
 
         public bool openReachability()
         {
-            var m = (ConnectivityManager)Android.App.Application.Context.GetSystemService(Context.ConnectivityService);
-            var n = m.ActiveNetworkInfo;
+            var connectivityManager = (ConnectivityManager)Android.App.Application.Context.GetSystemService(Context.ConnectivityService);
+            var activeNetwork = connectivityManager.ActiveNetworkInfo;
             // True only when an active network reports connected. Whether the server answers is
             // not checked.
-            return n != null && n.IsConnected;
+            return activeNetwork != null && activeNetwork.IsConnected;
         }
         //======================================================================================================================
 
@@ -516,7 +516,7 @@ namespace Waldbrand.Droid
 
         public void Unsubscribe(int region, int level_old) {
             // level_old must equal the level used when subscribing, or that topic stays active.
-            FirebaseMessaging.Instance.UnsubscribeFromTopic("WB_SN" + region.ToString() + (level_old).ToString());
+            FirebaseMessaging.Instance.UnsubscribeFromTopic("WB_SN" + region.ToString() + level_old.ToString());
         }
 
         // 

@@ -23,7 +23,7 @@ namespace Waldbrand.Droid
         /// </summary>
         const string JavaScriptFunction = "function invokeCSharpAction(data){jsBridge.invokeAction(data);}";
 
-        private WebViewClient webViewClient;
+        private HybridWebViewClient webViewClient;
 
         /// <summary>
         /// Stays true until the first page has finished loading. It gates client creation,
@@ -38,7 +38,7 @@ namespace Waldbrand.Droid
             if (firstStart)
             {
                 // A new client is created on every call until the first page has finished loading.
-                webViewClient = new WebViewClient()
+                webViewClient = new HybridWebViewClient()
                 {
                     renderer = this
                 };
@@ -158,7 +158,7 @@ namespace Waldbrand.Droid
             }
         }
 
-        private class WebViewClient : global::Android.Webkit.WebViewClient
+        private class HybridWebViewClient : global::Android.Webkit.WebViewClient
         {
             public HybridWebViewRenderer renderer;
 

@@ -39,7 +39,7 @@ namespace Waldbrand.Droid
         /// permission rationale.
         /// </summary>
         bool showLocationDialog = true;
-        bool shouldShowLocationDialog = true;
+        bool shouldShowRationale = true;
 
         //========================================================================
 
@@ -112,9 +112,9 @@ Die APP 'Waldbrandgefahr Sachsen' kann auch bei deaktivierter Standortermittlung
 
                     // When Android would show a rationale, meaning location was denied before, the
                     // notice is skipped.
-                    shouldShowLocationDialog = await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Plugin.Permissions.Abstractions.Permission.Location);
+                    shouldShowRationale = await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Plugin.Permissions.Abstractions.Permission.Location);
 
-                    if (shouldShowLocationDialog)
+                    if (shouldShowRationale)
                     {
                         showLocationDialog = false;
                     }

@@ -13,8 +13,8 @@ namespace Waldbrand.Droid
         /// <summary>
         /// JNI constructor required when Android creates the Application instance.
         /// </summary>
-        public MainApplication(IntPtr handle, JniHandleOwnership transer)
-          :base(handle, transer)
+        public MainApplication(IntPtr handle, JniHandleOwnership transfer)
+          :base(handle, transfer)
         {}
 
         //========================================================================

@@ -20,11 +20,11 @@ namespace Waldbrand.Droid
     {
         // Position of the current message in a burst. It scales the delay before each database
         // write and goes back to 1 when the timer fires.
-        static int i = 1;
+        static int messageInBurst = 1;
         const string TAG = "MyFirebaseMessagingService";
-        // 90000 ms = 90 s window, counted from the first data message, during which i keeps
+        // 90000 ms = 90 s window, counted from the first data message, during which messageInBurst keeps
         // growing.
-        System.Timers.Timer tm = new System.Timers.Timer(90000);
+        System.Timers.Timer burstTimer = new System.Timers.Timer(90000);
 
         public override void OnMessageReceived(RemoteMessage message)
         {
@@ -35,19 +35,19 @@ namespace Waldbrand.Droid
             {
                 IDictionary<string, string> data = message.Data;
 
-                if (! tm.Enabled)
+                if (! burstTimer.Enabled)
                 {
                     // Detaching before attaching keeps exactly one Elapsed handler, however often
                     // the timer is restarted.
-                    tm.Elapsed -= Tm_Elapsed;
-                    tm.Elapsed += Tm_Elapsed;
-                    tm.Start();
+                    burstTimer.Elapsed -= BurstTimer_Elapsed;
+                    burstTimer.Elapsed += BurstTimer_Elapsed;
+                    burstTimer.Start();
                 }
 
                 try {
                     // The delay grows by 1100 ms per message in the burst. The first message waits
                     // 1100 ms, the third 3300 ms.
-                    Thread.Sleep(i * 1100);
+                    Thread.Sleep(messageInBurst * 1100);
 
                     string dbName = "waldbrand.db3";
                     string pathToDatabase = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), dbName);
@@ -65,14 +65,14 @@ namespace Waldbrand.Droid
                 }
 
                 SendNotification(notification, data);
-                i++;
+                messageInBurst++;
             }
         }
 
-        private void Tm_Elapsed(object sender, ElapsedEventArgs e)
+        private void BurstTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            i = 1;
-            tm.Enabled = false;
+            messageInBurst = 1;
+            burstTimer.Enabled = false;
         }
 
         // Tapping the notification opens MainActivity. SingleTop reuses an instance that is
