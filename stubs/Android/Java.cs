@@ -55,9 +55,3 @@ namespace Android.Util
         }
     }
 }
-
-namespace Android.Media
-{
-    // The app names this namespace; it uses nothing in it.
-    internal static class Namespace { }
-}

@@ -1,6 +1,5 @@
 using Android.App;
 using Firebase.Messaging;
-using Android.Media;
 using AndroidX.Core.App;
 using System.Collections.Generic;
 using Android.Content;
