@@ -759,7 +759,7 @@ namespace Waldbrand
        DateTime? bufMainDate = null;
 
        DateTime now; String content;
-       if(Vars.gTest1 == 0) //ok so
+       if(Vars.gTestLevels == 0) //ok so
         {
          now = DateTime.Now.ToLocalTime();
          content = await DependencyService.Get<I_func>().GetLevelsAsync("WB_SN", now); //1. Durchlauf holt die jeweils aktuellen Level-Daten

@@ -13,7 +13,7 @@ namespace Waldbrand
         /// Milliseconds: 15 * 60000 = 900000 ms.
         /// </summary>
         public static int gLastStreamingLoadLevelPeriod = 15 * 60000;     //alle 15 Minuten
-        public static int gTest1 = 0;
+        public static int gTestLevels = 0;
         public static int gTimerGeoPeriod = 30000;             //30 Sekunden
         public static int gTimerGeoProceed = 10000;
         public static int gTimerGeoStart = 10000;
