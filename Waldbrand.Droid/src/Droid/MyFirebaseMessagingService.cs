@@ -21,8 +21,8 @@ namespace Waldbrand.Droid
         // write and goes back to 1 when the timer fires.
         static int messageInBurst = 1;
         const string TAG = "MyFirebaseMessagingService";
-        // 90000 ms = 90 s window, counted from the first data message, during which messageInBurst keeps
-        // growing.
+        // 90000 ms = 90 s window, counted from the first data message, during which messageInBurst
+        // keeps growing.
         System.Timers.Timer burstTimer = new System.Timers.Timer(90000);
 
         public override void OnMessageReceived(RemoteMessage message)
